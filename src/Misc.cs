@@ -44,3 +44,23 @@ namespace RaceGame.Game
         CYCLE
     }
 }
+
+namespace RaceGame.Input
+{
+    /// <summary>
+    /// The eight directions a title line moves in take 0 to 7, as LineParticle draws them; CLEAN
+    /// lies outside that range, so a draw never lands on it.
+    /// </summary>
+    public enum Direction
+    {
+        LEFT,
+        UPLEFT,
+        UP,
+        UPRIGHT,
+        RIGHT,
+        DOWNRIGHT,
+        DOWN,
+        DOWNLEFT,
+        CLEAN = -1
+    }
+}

@@ -549,9 +549,8 @@ namespace RaceGame.Game
             for (int i = 0; i < 4; i++)
             {
                 GamePadState padState;
-                // i+1 runs from 1 to 4, so pad Four is never read and pad One is read through the
-                // default case.
-                switch(i+1)
+                // i runs from 0 to 3, one pad each.
+                switch(i)
                 {
                     case 0:
                         padState = VELRIVIA.VelriviaGame.GetGamePadState(PlayerIndex.One);

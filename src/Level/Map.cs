@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Input;
 using VELRIVIA;
 using RaceGame.Graphics;
 using RaceGame.Game;
-using RaceGame.Helpers;
 
 namespace RaceGame.Level
 {
