@@ -17,9 +17,6 @@ namespace Microsoft.Xna.Framework
             new Vector2(MathHelper.Clamp(value.X, min.X, max.X), MathHelper.Clamp(value.Y, min.Y, max.Y));
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.X + b.X, a.Y + b.Y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.X - b.X, a.Y - b.Y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.X, -a.Y);
-        public static Vector2 operator *(Vector2 a, float f) => new Vector2(a.X * f, a.Y * f);
     }
 
     public struct Vector3
