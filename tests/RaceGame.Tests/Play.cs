@@ -25,11 +25,21 @@ namespace RaceGame.Tests
         /// <summary>Waits out the countdown; the racers can move when the script ends.</summary>
         public const string Countdown = "190\n";
 
+        /// <summary>
+        /// The game's own output folder, where it runs: Race reads its level from
+        /// ../../../Content/map.xml.
+        /// </summary>
+        public static readonly string Folder = GameFolder();
+
+        static string GameFolder()
+        {
+            DirectoryInfo output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            return Path.Combine(output.FullName, "../../../../../src/bin", output.Parent.Name, output.Name);
+        }
+
         public static string Game(string script)
         {
-            // Race reads its level from ../../../Content/map.xml, as from the game's own output folder.
-            DirectoryInfo output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            Directory.SetCurrentDirectory(Path.Combine(output.FullName, "../../../../../src/bin", output.Parent.Name, output.Name));
+            Directory.SetCurrentDirectory(Folder);
 
             TextWriter console = Console.Out;
             StringWriter printed = new StringWriter();

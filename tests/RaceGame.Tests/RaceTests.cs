@@ -57,13 +57,12 @@ namespace RaceGame.Tests
         [Fact]
         public void ScreenshotKeyWritesTheBackBuffer()
         {
-            Play.Game("1\n");
-            foreach (string old in Directory.GetFiles(".", "screenshot*.bmp"))
+            foreach (string old in Directory.GetFiles(Play.Folder, "screenshot*.bmp"))
                 File.Delete(old);
 
             Play.Game(Play.ToRace(2) + Play.Countdown + "50 Right\n1 P\n");
 
-            string[] shots = Directory.GetFiles(".", "screenshot*.bmp");
+            string[] shots = Directory.GetFiles(Play.Folder, "screenshot*.bmp");
             Assert.Single(shots);
             byte[] bmp = File.ReadAllBytes(shots[0]);
             File.Delete(shots[0]);
