@@ -58,22 +58,25 @@ namespace RaceGame.Game
             top = defaultViewport;
             bottom = defaultViewport;
             top.Height = top.Height / 2;
-            bottom.Height = bottom.Height / 2;
-            // The +1 leaves a one-pixel line between the halves. For example, a 720 high screen
-            // gives top.Height 360 and bottom.Y 361.
+            bottom.Height = bottom.Height - top.Height - 1;
+            // The +1 leaves a one-pixel line between the halves, and the bottom half is one pixel
+            // shorter so that it ends at the screen's edge. For example, a 720 high screen gives
+            // top.Height 360, bottom.Y 361 and bottom.Height 359.
             bottom.Y = top.Height + 1;
 
             topLeft = top;
             topLeft.Width = topLeft.Width / 2;
             topRight = topLeft;
-            // Same split sideways: on a 1280 wide screen, topLeft.Width is 640 and topRight.X is
-            // 641.
+            // Same split sideways: on a 1280 wide screen, topLeft.Width is 640, topRight.X is 641
+            // and topRight.Width is 639.
             topRight.X = topLeft.Width + 1;
+            topRight.Width = top.Width - topLeft.Width - 1;
 
             bottomLeft = bottom;
             bottomLeft.Width = bottomLeft.Width / 2;
             bottomRight = bottomLeft;
             bottomRight.X = bottomLeft.Width + 1;
+            bottomRight.Width = bottom.Width - bottomLeft.Width - 1;
         }
 
 
@@ -354,13 +357,14 @@ namespace RaceGame.Game
                 players[i].DrawDisplay(spriteBatch);
                 spriteBatch.End();
 
-                // The fade and countdown below sit inside the player loop, so they are drawn once
-                // per player over the full screen.
-                graphics.GraphicsDevice.Viewport = defaultViewport;
-
+                // The fade is drawn in the player's own viewport, so each quadrant is faded once.
+                // The countdown below sits inside the player loop, so it is drawn once per player
+                // over the full screen.
                 spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
                 fadeOut.Draw(spriteBatch);
                 spriteBatch.End();
+
+                graphics.GraphicsDevice.Viewport = defaultViewport;
 
                 if (countdown.Timer.IsActive)
                 {

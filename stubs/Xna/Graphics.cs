@@ -1,6 +1,7 @@
 // A plain stand-in for XNA Framework 3.1 (Microsoft.Xna.Framework.Graphics). It is no renderer:
-// the device keeps a back buffer that only Clear paints, SpriteBatch checks its calls and records
-// the strings it is given, and effects, samplers and render targets keep their state.
+// the device keeps a back buffer that only Clear paints and refuses a viewport outside it,
+// SpriteBatch checks its calls and records the strings it is given, and effects, samplers and
+// render targets keep their state.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -74,9 +75,23 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         Color[] backBuffer;
         RenderTarget2D[] renderTargets = new RenderTarget2D[4];
+        Viewport viewport;
 
         public PresentationParameters PresentationParameters { get; } = new PresentationParameters();
-        public Viewport Viewport { get; set; }
+
+        /// <summary>Refuses a viewport that reaches outside the back buffer, as the device does.</summary>
+        public Viewport Viewport
+        {
+            get => viewport;
+            set
+            {
+                if (value.X < 0 || value.Y < 0 || value.X + value.Width > PresentationParameters.BackBufferWidth ||
+                    value.Y + value.Height > PresentationParameters.BackBufferHeight)
+                    throw new InvalidOperationException("the viewport reaches outside the back buffer");
+                viewport = value;
+            }
+        }
+
         public SamplerStateCollection SamplerStates { get; } = new SamplerStateCollection();
 
         internal void Reset(int width, int height)
@@ -90,10 +105,8 @@ namespace Microsoft.Xna.Framework.Graphics
         /// <summary>Fills the current viewport's rectangle of the back buffer.</summary>
         public void Clear(Color color)
         {
-            int width = PresentationParameters.BackBufferWidth, height = PresentationParameters.BackBufferHeight;
-            int left = Math.Max(Viewport.X, 0), right = Math.Min(Viewport.X + Viewport.Width, width);
-            for (int y = Math.Max(Viewport.Y, 0); y < Math.Min(Viewport.Y + Viewport.Height, height); y++)
-                Array.Fill(backBuffer, color, y * width + left, right - left);
+            for (int y = Viewport.Y; y < Viewport.Y + Viewport.Height; y++)
+                Array.Fill(backBuffer, color, y * PresentationParameters.BackBufferWidth + Viewport.X, Viewport.Width);
         }
 
         public void ResolveBackBuffer(ResolveTexture2D resolveTarget)
