@@ -189,8 +189,8 @@ namespace RaceGame
                 maxRunningSpeed = 10.0f;
                 maxCatRunningSpeed = 3.0f;
 
-                xTile = (int)Math.Floor( sprite.Position.X / tileSet.TileWidth );
-                yTile = (int)Math.Floor( sprite.Position.Y / tileSet.TileHeight );
+                xTile = (int)Math.Floor( sprite.Position.X / ( tileSet.TileWidth * RaceGame.scale ) );
+                yTile = (int)Math.Floor( sprite.Position.Y / ( tileSet.TileHeight * RaceGame.scale ) );
 
                 // Racers start frozen. Gravity and collision still run, so they settle onto the
                 // ground before canMove is set.

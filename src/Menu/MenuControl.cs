@@ -243,8 +243,7 @@ namespace RaceGame.Menu
                     }
                     
                     MenuName link = MenuName.MainMenu;
-                    // A Link of "Null" is not listed, so it becomes MainMenu instead of
-                    // MenuName.Null.
+                    // A Link of "Null" keeps the item on the current menu.
                     switch (menuNode.Attributes["Link"].Value)
                     {
                         case "MainMenu": link = MenuName.MainMenu; break;
@@ -257,6 +256,7 @@ namespace RaceGame.Menu
                         case "OptionsMenu": link = MenuName.OptionsMenu; break;
                         case "SelectTrack": link = MenuName.SelectTrack; break;
                         case "ToRace": link = MenuName.ToRace; break;
+                        case "Null": link = MenuName.Null; break;
                     }
 
                     // Add to the last item in menus menu items list
@@ -410,8 +410,8 @@ namespace RaceGame.Menu
             {
                 crossfade.Update(gameTime);
                 // Alpha climbs from 0 to 255 over the one second crossfade, fading in the new
-                // menu.
-                alpha = VELRIVIA.VelriviaGame.Map(crossfade.Time, 0, crossfade.Length, 0, 255);
+                // background and menu.
+                alpha = MathHelper.Clamp(VELRIVIA.VelriviaGame.Map(crossfade.Time, 0, crossfade.Length, 0, 255), 0, 255);
 
                 if (crossfade.JustFinishedCycle)
                 {
@@ -443,7 +443,7 @@ namespace RaceGame.Menu
                 menus[lastMenuSet].Draw(gameTime, spriteBatch, 255.0f, null);
             }
 
-            DrawBackground(spriteBatch, curBackground, 255.0f);
+            DrawBackground(spriteBatch, curBackground, alpha);
             menus[activeMenuSet].Draw(gameTime, spriteBatch, alpha, selectors);
 
             if (!crossfade.IsActive && !fadeIn.FadeTimer.IsActive && !fadeOut.FadeTimer.IsActive)

@@ -79,9 +79,9 @@ namespace RaceGame.Menu
             {
                 MenuItem menuItem = menuItems[i];
 
-                // Starts true and is cleared when any selector's CurSelected equals this index.
-                // With null or empty selectors, every item takes the first branch below.
-                bool isSelected = true;
+                // Starts false and is set when any selector's CurSelected equals this index.
+                // With null or empty selectors, every item takes the second branch below.
+                bool isSelected = false;
 
                 if (selectors != null && selectors.Count > 0)
                 {
@@ -89,7 +89,7 @@ namespace RaceGame.Menu
                     {
                         if (selector.CurSelected == i)
                         {
-                            isSelected = false;
+                            isSelected = true;
                         }
                     }
                 }

@@ -91,8 +91,11 @@ namespace PostProcessing
 
             DrawFullscreenQuad(outputRT.GetTexture(), intermediateRT, effect);
 
-            // From here on outputRT refers to the target holding the vertical-pass result.
-            outputRT = intermediateRT;
+            // From here on outputRT refers to the target holding the vertical-pass result, and the
+            // next frame's passes write the two targets the other way round.
+            RenderTarget2D result = intermediateRT;
+            intermediateRT = outputRT;
+            outputRT = result;
         }
 
         

@@ -392,7 +392,7 @@ public class VelriviaGame : Game{
                         {
                             graphics.PreferredBackBufferWidth = iWidth;
                             graphics.PreferredBackBufferHeight = iHeight;
-                            graphics.IsFullScreen = false;
+                            graphics.IsFullScreen = bFullScreen;
                             graphics.ApplyChanges();
                             return true;
                         }

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using Microsoft.Xna.Framework;
 using PostProcessing;
+using RaceGame.Menu;
 using Xunit;
 
 namespace RaceGame.Tests
@@ -13,6 +17,10 @@ namespace RaceGame.Tests
             string printed = Play.Game("300\n");
 
             Assert.Equal(242, Play.FrameOf(printed, "\"Press Any Button To Continue\""));
+            // The game asks for full screen, and the first mode it tries is supported.
+            GraphicsDeviceManager graphics = (GraphicsDeviceManager)typeof(VELRIVIA.VelriviaGame)
+                .GetField("graphics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(VELRIVIA.VelriviaGame.Instance);
+            Assert.True(graphics.IsFullScreen);
         }
 
         [Theory]
@@ -39,6 +47,22 @@ namespace RaceGame.Tests
             Assert.Equal(638, Play.FrameOf(printed, "sound menuback", 568));
             // Three seconds of fade, then the title waits one second before its prompt.
             Assert.InRange(Play.FrameOf(printed, "\"Press Any Button To Continue\"", 639), 638 + 240, 638 + 245);
+        }
+
+        [Fact]
+        public void AMenuLinkOfNullIsReadAsNull()
+        {
+            Play.Game("1\n");
+            string xml = Path.Combine(Play.Folder, "nulllink.xml");
+            File.WriteAllText(xml, "<Menus><MenuSet SetName=\"MainMenu\" Back=\"ToTitleScreen\" GraphicNo=\"1\" ScreenPos=\"15\" HelpPos=\"85\" " +
+                "HelpBoxPos=\"80\" String1=\"\" String2=\"\" String3=\"\" String4=\"\"><MenuItem ItemName=\"Stay\" ShowText=\"false\" " +
+                "GraphicNo=\"2\" ScreenPos=\"43\" Action=\"Null\" ActionValue=\"0\" Link=\"Null\" /></MenuSet></Menus>");
+
+            MenuControl control = new MenuControl(xml, null);
+            File.Delete(xml);
+
+            List<MenuSet> menus = (List<MenuSet>)typeof(MenuControl).GetField("menus", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
+            Assert.Equal(MenuName.Null, menus[0].MenuItems[0].Link);
         }
 
         [Theory]
@@ -69,6 +93,9 @@ namespace RaceGame.Tests
                 .GetField("sampleWeightsHoriz", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(blur.Components[0]);
             float theta = BloomSettings.PresetSettings[2].BlurAmount;
             Assert.Equal(Math.Exp(-1 / (2 * theta * theta)), weights[1] / weights[0], 5);
+            // After the race's frames, the two passes still have a target each.
+            Assert.NotSame(blur.Components[0].OutputTexture, typeof(GaussBlurComponent)
+                .GetField("intermediateRT", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(blur.Components[0]));
         }
     }
 }

@@ -247,6 +247,7 @@ namespace RaceGame.Graphics.Effects
         {
             this.cloudSize = cloudSize;
             this.position = position;
+            this.vel = initialVel;
             if (VelriviaGame.Random(0, 100) < 50)
             {
                 moveRight = false;

@@ -58,8 +58,8 @@ namespace RaceGame.Graphics.Effects
                 // Stretches the single texture to screen size around the player's centre, with
                 // alpha mapped from 255 at the start of the timer down to 0 at its end.
                 spriteBatch.Draw(texture, player.Center, null, new Color(flashColor.R, flashColor.G, flashColor.B, 
-                    (byte)VELRIVIA.VelriviaGame.Map(flashTimer.Time, 0.0f, flashTimer.Length, 255.0f, 0.0f)), 0.0f, 
-                    new Vector2(texture.Width / 2, texture.Height / 2), new Vector2(VELRIVIA.VelriviaGame.Width, VELRIVIA.VelriviaGame.Height), SpriteEffects.None, 0.0f);
+                    (byte)MathHelper.Clamp(VELRIVIA.VelriviaGame.Map(flashTimer.Time, 0.0f, flashTimer.Length, 255.0f, 0.0f), 0.0f, 255.0f)), 0.0f, 
+                    new Vector2(texture.Width / 2.0f, texture.Height / 2.0f), new Vector2(VELRIVIA.VelriviaGame.Width, VELRIVIA.VelriviaGame.Height), SpriteEffects.None, 0.0f);
             }
         }
 
