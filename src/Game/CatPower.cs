@@ -25,8 +25,8 @@ namespace RaceGame.Game
 
             // Meows repeat every 0.5 to 1.5 s. The random start time within the cycle offsets the
             // first meow.
-            catSoundTimer = new Timer((float)VelriviaGame.Random(0.5f, 1.5f), true, TimerType.CYCLE);
-            catSoundTimer.Time += (float)VelriviaGame.Random(0, catSoundTimer.Length);
+            catSoundTimer = new Timer(VelriviaGame.Random(0.5f, 1.5f), true, TimerType.CYCLE);
+            catSoundTimer.Time += VelriviaGame.Random(0, catSoundTimer.Length);
 
             if (playSound)
             {
@@ -36,7 +36,7 @@ namespace RaceGame.Game
             
             // The cat sound is picked once per power: below 24 gives 0, 24 to 50 gives 1, above 50
             // and below 74 gives 2, and the rest gives 3. That is roughly 24/26/24/26 percent.
-            float randVal = (float)VelriviaGame.Random(0, 100);
+            float randVal = VelriviaGame.Random(0, 100);
 
             if (randVal < 24.0f)
             {

@@ -115,26 +115,26 @@ namespace RaceGame.Game
                     // Every graphic fades out over each one-second cycle, with alpha mapped from
                     // 255 at time 0 to 0 at the timer's length.
                     spriteBatch.Draw(counterGraphics.Texture, new Vector2(VelriviaGame.Width / 4, VelriviaGame.Height / 2),
-                        counterGraphics.Rectangle((int)counter1), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
+                        counterGraphics.Rectangle(counter1), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
                         0, new Vector2(counterGraphics.TileWidth / 2, counterGraphics.TileHeight / 2), RaceGame.scale, SpriteEffects.None, 0);
                     spriteBatch.Draw(counterGraphics.Texture, new Vector2(2 * (VelriviaGame.Width / 4), VelriviaGame.Height / 2), 
-                        counterGraphics.Rectangle((int)counter2), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
+                        counterGraphics.Rectangle(counter2), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
                         0, new Vector2(counterGraphics.TileWidth / 2, counterGraphics.TileHeight / 2), RaceGame.scale, SpriteEffects.None, 0);
                     spriteBatch.Draw(counterGraphics.Texture, new Vector2(3 * (VelriviaGame.Width / 4), VelriviaGame.Height / 2),
-                        counterGraphics.Rectangle((int)counter3), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
+                        counterGraphics.Rectangle(counter3), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
                         0, new Vector2(counterGraphics.TileWidth / 2, counterGraphics.TileHeight / 2), RaceGame.scale, SpriteEffects.None, 0);
                     break;
                 case 2:
                     spriteBatch.Draw(counterGraphics.Texture, new Vector2(VelriviaGame.Width / 3, VelriviaGame.Height / 2),
-                        counterGraphics.Rectangle((int)counter1), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
+                        counterGraphics.Rectangle(counter1), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
                         0, new Vector2(counterGraphics.TileWidth / 2, counterGraphics.TileHeight / 2), RaceGame.scale, SpriteEffects.None, 0);
                     spriteBatch.Draw(counterGraphics.Texture, new Vector2(2 * (VelriviaGame.Width / 3), VelriviaGame.Height / 2),
-                        counterGraphics.Rectangle((int)counter2), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
+                        counterGraphics.Rectangle(counter2), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
                         0, new Vector2(counterGraphics.TileWidth / 2, counterGraphics.TileHeight / 2), RaceGame.scale, SpriteEffects.None, 0);
                     break;
                 case 1:
                     spriteBatch.Draw(counterGraphics.Texture, new Vector2(VelriviaGame.Width / 2, VelriviaGame.Height / 2),
-                        counterGraphics.Rectangle((int)counter1), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
+                        counterGraphics.Rectangle(counter1), new Color(255, 255, 255, (byte)MathHelper.Clamp(VelriviaGame.Map(Timer.Time, 0, Timer.Length, 255, 0), 0, 255)),
                         0, new Vector2(counterGraphics.TileWidth / 2, counterGraphics.TileHeight / 2), RaceGame.scale, SpriteEffects.None, 0);
                     break;
                 case 0:

@@ -21,7 +21,7 @@ namespace RaceGame.Game
             this.player = player;
             // The flash lasts the whole effect time; its colour is picked at random, with alpha
             // fixed at 100.
-            flash = new ScreenFlash(new Color((byte)VelriviaGame.Random(0, 255), (byte)VelriviaGame.Random(0, 255), (byte)VelriviaGame.Random(0, 255), (byte)100), effectTime);
+            flash = new ScreenFlash(new Color((byte)VelriviaGame.Random(0, 255), (byte)VelriviaGame.Random(0, 255), (byte)VelriviaGame.Random(0, 255), 100), effectTime);
 
             if (playSound)
             {
@@ -37,7 +37,7 @@ namespace RaceGame.Game
             flash.Update(gameTime);
 
             // A new random colour every update makes the flash flicker.
-            flash.FlashColor = new Color((byte)VelriviaGame.Random(0, 255), (byte)VelriviaGame.Random(0, 255), (byte)VelriviaGame.Random(0, 255), (byte)100);
+            flash.FlashColor = new Color((byte)VelriviaGame.Random(0, 255), (byte)VelriviaGame.Random(0, 255), (byte)VelriviaGame.Random(0, 255), 100);
 
             // Cleared each update and set again while the effect lasts; once it ends,
             // CurrentlyReversedControls is also cleared.

@@ -72,7 +72,7 @@ namespace RaceGame.Game
             // Centred on the sprite position by using half the texture size as the origin. alpha
             // keeps its last value after the effect ends.
             spriteBatch.Draw(spotlightTex, player.Sprite.Position,null,new Color(255,255,255,(byte)alpha),0.0f,
-                              new Vector2((float)spotlightTex.Width * 0.5f, (float)spotlightTex.Height * 0.5f),RaceGame.scale,SpriteEffects.None,0.0f);
+                              new Vector2(spotlightTex.Width * 0.5f, spotlightTex.Height * 0.5f),RaceGame.scale,SpriteEffects.None,0.0f);
 
             flash.Draw(spriteBatch,player);
         }

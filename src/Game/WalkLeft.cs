@@ -34,7 +34,7 @@ namespace RaceGame.Game
             player.Vel = new Vector2(player.Vel.X - player.RunningSpeed, player.Vel.Y);
 
             //sets animation correspondold to walking speed
-            player.Sprite.Animation.FramesPerSecond = VELRIVIA.VelriviaGame.Map((float)Math.Abs( player.Vel.X ), 0, player.MaxRunningSpeed, 20, 10);
+            player.Sprite.Animation.FramesPerSecond = VELRIVIA.VelriviaGame.Map(Math.Abs( player.Vel.X ), 0, player.MaxRunningSpeed, 20, 10);
 
 
             player.Sprite.Animation.UpdateFrame(seconds, 1);

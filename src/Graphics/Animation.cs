@@ -39,7 +39,7 @@ namespace RaceGame.Graphics
             this.frameHeight = imageSprite.Height / rows;
 
             //determines refresh rate
-            frameLength = 1f / (float)framesPerSecond;
+            frameLength = 1f / framesPerSecond;
             totalElapsedTime = 0f;
 
             //fill out array of rectangles

@@ -480,7 +480,7 @@ namespace RaceGame.Menu
                 for (int i = 0; i < 100; i++)
                 {
                     spriteBatch.Draw(backTex, new Vector2(backTex.Width * RaceGame.scale * i, backTex.Height * RaceGame.scale * j), null,
-                        new Color((byte)(255), (byte)(255), (byte)255, (byte)alpha), 0.0f, Vector2.Zero, RaceGame.scale, SpriteEffects.None, 0.0f);
+                        new Color(255, 255, 255, (byte)alpha), 0.0f, Vector2.Zero, RaceGame.scale, SpriteEffects.None, 0.0f);
                 }
             }
         }

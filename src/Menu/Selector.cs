@@ -53,7 +53,7 @@ namespace RaceGame.Menu
             leftAction = false;
             rightAction = false;
 
-            switch ((int)controllingPlayer)
+            switch (controllingPlayer)
             {
                 case 0:
                     {
@@ -423,8 +423,8 @@ namespace RaceGame.Menu
                 // Each grid cell is a tenth of the screen. The cell is pushed down by the scaled
                 // height of the title tiles so the cursor sits below the menu title.
                 spriteBatch.Draw(selectorGraphics.Texture,
-                                 new Vector2((float)(x * (VelriviaGame.Width / 10)),
-                                             (float)(y * (VelriviaGame.Height / 10) + MenuSet.MenuTitleSet.TileHeight * RaceGame.scale)),
+                                 new Vector2(x * (VelriviaGame.Width / 10),
+                                             y * (VelriviaGame.Height / 10) + MenuSet.MenuTitleSet.TileHeight * RaceGame.scale),
                                  selectorGraphics.Rectangle(2 + controllingPlayer + selectorGraphics.Columns),
                                  Color.White,
                                  0.0f,
@@ -436,8 +436,8 @@ namespace RaceGame.Menu
             else
             {
                 spriteBatch.Draw(selectorGraphics.Texture,
-                                 new Vector2((float)(x * (VelriviaGame.Width / 10)),
-                                             (float)(y * (VelriviaGame.Height / 10) + MenuSet.MenuTitleSet.TileHeight * RaceGame.scale)),
+                                 new Vector2(x * (VelriviaGame.Width / 10),
+                                             y * (VelriviaGame.Height / 10) + MenuSet.MenuTitleSet.TileHeight * RaceGame.scale),
                                  selectorGraphics.Rectangle(2 + controllingPlayer),
                                  Color.White,
                                  0.0f,

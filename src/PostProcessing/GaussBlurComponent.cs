@@ -50,8 +50,8 @@ namespace PostProcessing
             height = graphics.Viewport.Height / 2;
 
             // Weights and offsets are computed only here, once, in the constructor.
-            SetBlurEffectParameters(1.0f / (float)width, 0, ref sampleOffsetsHoriz, ref sampleWeightsHoriz);
-            SetBlurEffectParameters(0, 1.0f / (float)height, ref sampleOffsetsVert, ref sampleWeightsVert);
+            SetBlurEffectParameters(1.0f / width, 0, ref sampleOffsetsHoriz, ref sampleWeightsHoriz);
+            SetBlurEffectParameters(0, 1.0f / height, ref sampleOffsetsVert, ref sampleWeightsVert);
 	    }
         
         

@@ -49,8 +49,8 @@ namespace RaceGame.Title
             yOldLoc = yLoc;
             // Random(0, 7.99) floored gives 0 to 7, so every direction value and tile index is
             // equally likely and 8 is never produced.
-            dir = (int)Math.Floor(VelriviaGame.Random(0, (float)7.99));
-            tile = (int)Math.Floor(VelriviaGame.Random(0, (float)7.99));
+            dir = (int)Math.Floor(VelriviaGame.Random(0, 7.99f));
+            tile = (int)Math.Floor(VelriviaGame.Random(0, 7.99f));
 
             this.rUp = rUp;
             this.rDown = rDown;
@@ -152,7 +152,7 @@ namespace RaceGame.Title
                     // Unlike the constructor this range can reach 8 only at its very top; any
                     // value with no matching case leaves the particle standing still for that
                     // update.
-                    dir = (int)Math.Floor(VelriviaGame.Random(0, (float)8));
+                    dir = (int)Math.Floor(VelriviaGame.Random(0, 8));
                     xOldLoc = xLoc;
                     yOldLoc = yLoc;
                 }

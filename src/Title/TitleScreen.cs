@@ -76,7 +76,7 @@ namespace RaceGame.Title
 
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            device.Clear(new Color((byte)0, (byte)0, (byte)0));
+            device.Clear(new Color(0, 0, 0));
 
             #region Graphcis begin / end
 

@@ -197,7 +197,7 @@ public class VelriviaGame : Game{
                 // Maps screen X to -1 at the left edge, 0 at the centre and +1 at the right. For
                 // example, with Width 1280, screenX 960 gives (960 - 640) / 640 = 0.5. Width/2
                 // uses integer division, so an odd width loses half a pixel.
-                float panPosition = (((float)screenX) - Width / 2) / (Width / 2);
+                float panPosition = (screenX - Width / 2) / (Width / 2);
 
                 emitter.Position = new Vector3(panPosition, 0, depthZ);
 

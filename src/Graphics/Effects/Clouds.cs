@@ -26,7 +26,7 @@ namespace RaceGame.Graphics.Effects
                 CloudManager layer = new CloudManager(cloudGraphics, 4, 1, 100, 1, .001f, (i*VelriviaGame.Height/15));
                 // Alpha starts at 0 and blue grows twice as fast as red and green, e.g. layer 3 is
                 // (30, 30, 60, 0).
-                layer.Tint = new Color((byte)(10*i), (byte)(10*i), (byte)(10*i*2), (byte)0);
+                layer.Tint = new Color((byte)(10*i), (byte)(10*i), (byte)(10*i*2), 0);
                 cloudLayers.Add(layer);
             }
         }
@@ -226,7 +226,7 @@ namespace RaceGame.Graphics.Effects
             foreach (CloudParticle part in cloudList)
             {
                 spriteBatch.Draw(imageSprite, part.Position + player.Center + new Vector2(0, VelriviaGame.Height / 8),
-                                 rectangles[0, (int) part.CloudSize], tint, 0, origin, RaceGame.scale, SpriteEffects.None, 1);
+                                 rectangles[0, part.CloudSize], tint, 0, origin, RaceGame.scale, SpriteEffects.None, 1);
             }
         }
     }
