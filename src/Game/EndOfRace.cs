@@ -392,7 +392,7 @@ namespace RaceGame.Game
                     for (int i = 0; i < this.numberOfPlayers; i++)
                     {
                         sprites[i].Draw(spriteBatch);
-                        timeString = timeString = Math.Round(this.playerTime[i], 2).ToString();
+                        timeString = Math.Round(this.playerTime[i], 2).ToString();
                         spriteBatch.DrawString(RaceGame.GameFonts[0],
                                                                 timeString + " sec",
                                                                 new Vector2(sprites[i].Position.X - ((sprites[0].Animation.FrameWidth / 4) * 6) * sprites[0].Scale, VELRIVIA.VelriviaGame.Height / 2.1f),

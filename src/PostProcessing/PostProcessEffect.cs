@@ -67,8 +67,6 @@ namespace PostProcessing
         public override void LoadContent()
             {
             base.LoadContent();
-            int width = backBuffer.Width;
-            int height = backBuffer.Height;
 
             foreach (PostProcessComponent item in components)
                 {
