@@ -329,13 +329,13 @@ namespace RaceGame.Game
 
             //black rectangle in the middle of the screen
             spriteBatch.Draw(this.onepixel,
-                            new Vector2(VELRIVIA.VelriviaGame.Width / 2 - (4 + 1) * VELRIVIA.VelriviaGame.Width / 6 / 2,
-                                        VELRIVIA.VelriviaGame.Height / 2 - (4 + 1) * VELRIVIA.VelriviaGame.Height / 6 / 2),
+                            new Vector2(VELRIVIA.VelriviaGame.Width / 2 - 5 * VELRIVIA.VelriviaGame.Width / 6 / 2,
+                                        VELRIVIA.VelriviaGame.Height / 2 - 5 * VELRIVIA.VelriviaGame.Height / 6 / 2),
                             null,
                             new Color(0, 0, 0, 200),
                             0,
                             new Vector2(this.onepixel.Width / 2, this.onepixel.Height / 2),
-                            new Vector2( (4 + 1) * VELRIVIA.VelriviaGame.Width / 6, (4 + 1) * VELRIVIA.VelriviaGame.Height / 6 ),
+                            new Vector2( 5 * VELRIVIA.VelriviaGame.Width / 6, 5 * VELRIVIA.VelriviaGame.Height / 6 ),
                             SpriteEffects.None,
                             0);
          
