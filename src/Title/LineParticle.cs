@@ -8,7 +8,7 @@ namespace RaceGame.Title
 {
     /// <summary>
     /// This class represents each individual source particle for constructing
-    /// a LineManager for the title screen
+    /// a LineControl for the title screen
     /// </summary>
     public class LineParticle
     {
@@ -111,11 +111,11 @@ namespace RaceGame.Title
 
             // The factor multiplies each channel value before the byte cast, so values above 255
             // wrap rather than clamp; e.g. 50 * 3.0 = 150, but 100 * 3.0 = 300 becomes 44.
-            float one = VelriviaGame.Random(1, 100);
+            float factor = VelriviaGame.Random(1, 100);
             //create the color based of our support values above
-            color = new Color((byte)(one*VelriviaGame.Random(rDown, rUp)),
-                              (byte)(one*VelriviaGame.Random(gDown, gUp)),
-                              (byte)(one*VelriviaGame.Random(bUp, bDown)));
+            color = new Color((byte)(factor*VelriviaGame.Random(rDown, rUp)),
+                              (byte)(factor*VelriviaGame.Random(gDown, gUp)),
+                              (byte)(factor*VelriviaGame.Random(bUp, bDown)));
         }
 
         /// <summary>
